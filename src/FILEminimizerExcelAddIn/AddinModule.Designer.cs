@@ -20,7 +20,7 @@ public class AddinModule {
     public static global::System.Resources.ResourceManager ResourceManager {
         get {
             if (object.ReferenceEquals(resourceMan, null)) {
-                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("AddinModule", typeof(AddinModule).Assembly);
+                global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("FILEminimizerExcelAddIn.AddinModule", typeof(AddinModule).Assembly);
                 resourceMan = temp;
             }
             return resourceMan;

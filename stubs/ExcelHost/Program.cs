@@ -1,0 +1,78 @@
+// Stand-in for Excel, the add-in's host: not Excel itself. It opens one workbook file, loads the add-in
+// module from its dll as Add-in Express would, and prints the ribbon and the menu that Excel would show.
+// Usage: mono ExcelHost.exe <add-in dll> <workbook file>
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using AddinExpress.MSO;
+using Office = Microsoft.Office.Core;
+using Excel = Microsoft.Office.Interop.Excel;
+
+namespace ExcelHost
+{
+  public class Workbook : Excel.Workbook
+  {
+    readonly ExcelApplication app;
+    readonly byte[] content;
+
+    public Workbook(ExcelApplication app, string path)
+    {
+      this.app = app;
+      FullName = Path.GetFullPath(path);
+      content = File.ReadAllBytes(FullName);
+    }
+
+    public string FullName { get; }
+    public bool Saved { get; private set; }
+    public void Save() { File.WriteAllBytes(FullName, content); Saved = true; }
+    public void Close() { app.ActiveWorkbook = null; }
+  }
+
+  public class ExcelApplication : Excel._Application, Office.LanguageSettings
+  {
+    public Excel.Workbook ActiveWorkbook { get; set; }
+    public Office.LanguageSettings LanguageSettings { get { return this; } }
+    public int get_LanguageID(Office.MsoAppLanguageID id) { return CultureInfo.CurrentUICulture.LCID; }
+
+    public ExcelApplication(string workbookPath) { ActiveWorkbook = new Workbook(this, workbookPath); }
+
+    public ADXAddinModule LoadAddin(string dll)
+    {
+      foreach (Type t in Assembly.LoadFrom(dll).GetExportedTypes())
+        if (t.IsSubclassOf(typeof(ADXAddinModule)))
+        {
+          ADXAddinModule module = (ADXAddinModule)Activator.CreateInstance(t);
+          module.HostApplication = this;
+          return module;
+        }
+      return null;
+    }
+
+    public static string Show(ADXAddinModule module)
+    {
+      StringBuilder text = new StringBuilder();
+      foreach (object c in module.GetContainer().Components)
+      {
+        if (c is ADXRibbonTab tab)
+          foreach (ADXRibbonControl group in tab.Controls)
+            foreach (ADXRibbonButton button in group.Controls)
+              text.AppendLine("Ribbon: " + tab.Caption + " > " + group.Caption + " > " + button.Caption
+                + " [" + button.ImageList.Images.Keys[button.Image] + "]");
+        if (c is ADXCommandBar bar)
+          foreach (ADXCommandBarControl popup in bar.Controls)
+            foreach (ADXCommandBarControl item in popup.Controls)
+              text.AppendLine("Menu: " + bar.CommandBarName + " > " + popup.Caption + " > " + item.Caption);
+      }
+      return text.ToString();
+    }
+
+    static void Main(string[] args)
+    {
+      ExcelApplication excel = new ExcelApplication(args[1]);
+      ADXAddinModule module = excel.LoadAddin(args[0]);
+      Console.Write(module == null ? "No add-in loaded.\n" : Show(module));
+    }
+  }
+}

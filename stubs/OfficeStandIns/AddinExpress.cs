@@ -1,0 +1,91 @@
+// Stand-in for Add-in Express (commercial, not served here): the add-in module and the ribbon and
+// command bar controls, with only the members that AddinModule.cs uses. The controls only hold what the
+// module sets; ExcelHost reads them to show what Excel would.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace AddinExpress.MSO
+{
+  public enum ADXOfficeHostApp { ohaExcel }
+  public enum ADXRibbons { adxRibbonExcelWorkbook }
+  public enum ADXRibbonXControlSize { RibbonControlSizeLarge }
+  public enum ADXMsoBarPosition { msoBarMenuBar }
+  public enum ADXOLItemTypeAction { olActionContinue }
+
+  public interface IRibbonControl { }
+  public delegate void ADXRibbonOnAction_EventHandler(object sender, IRibbonControl control, bool pressed);
+  public delegate void ADXClick_EventHandler(object sender);
+
+  public class ADXAddinModule : Component
+  {
+    public ADXAddinModule() { CurrentInstance = this; }
+    public static ADXAddinModule CurrentInstance { get; private set; }
+    public object HostApplication { get; set; }
+    public bool DisplayAlerts { get; set; }
+    public bool RegisterForAllUsers { get; set; }
+    public ADXOfficeHostApp SupportedApps { get; set; }
+    public virtual IContainer GetContainer() { return null; }
+    public virtual void UninstallControls() { }
+    public static void ADXRegister(Type t) { }
+    public static void ADXUnregister(Type t) { }
+  }
+
+  public class ADXRibbonControl : Component
+  {
+    public ADXRibbonControl(IContainer container) { container.Add(this); }
+    public string Caption { get; set; }
+    public string Id { get; set; }
+    public ADXRibbons Ribbons { get; set; }
+    public Color ImageTransparentColor { get; set; }
+    public List<ADXRibbonControl> Controls { get; } = new List<ADXRibbonControl>();
+  }
+
+  public class ADXRibbonTab : ADXRibbonControl { public ADXRibbonTab(IContainer c) : base(c) { } }
+  public class ADXRibbonGroup : ADXRibbonControl { public ADXRibbonGroup(IContainer c) : base(c) { } }
+
+  public class ADXRibbonButton : ADXRibbonControl, IRibbonControl
+  {
+    public ADXRibbonButton(IContainer c) : base(c) { }
+    public int Image { get; set; }
+    public ImageList ImageList { get; set; }
+    public ADXRibbonXControlSize Size { get; set; }
+    public event ADXRibbonOnAction_EventHandler OnClick;
+  }
+
+  public class ADXCommandBarControl : Component
+  {
+    public ADXCommandBarControl(IContainer container) { container.Add(this); }
+    public string Caption { get; set; }
+    public string ControlTag { get; set; }
+    public int UpdateCounter { get; set; }
+    public Color ImageTransparentColor { get; set; }
+    public List<ADXCommandBarControl> Controls { get; } = new List<ADXCommandBarControl>();
+  }
+
+  public class ADXCommandBar : ADXCommandBarControl
+  {
+    public ADXCommandBar(IContainer c) : base(c) { }
+    public string CommandBarName { get; set; }
+    public string CommandBarTag { get; set; }
+    public int Left { get; set; }
+    public int Top { get; set; }
+    public ADXMsoBarPosition Position { get; set; }
+    public ADXOfficeHostApp SupportedApps { get; set; }
+  }
+
+  public class ADXCommandBarPopup : ADXCommandBarControl
+  {
+    public ADXCommandBarPopup(IContainer c) : base(c) { }
+    public int AfterID { get; set; }
+    public ADXOLItemTypeAction OlItemTypeAction { get; set; }
+  }
+
+  public class ADXCommandBarButton : ADXCommandBarControl
+  {
+    public ADXCommandBarButton(IContainer c) : base(c) { }
+    public event ADXClick_EventHandler Click;
+  }
+}
