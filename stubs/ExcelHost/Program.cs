@@ -1,6 +1,6 @@
 // Stand-in for Excel, the add-in's host: not Excel itself. It opens one workbook file, loads the add-in
 // module from its dll as Add-in Express would, and prints the ribbon and the menu that Excel would show.
-// Usage: mono ExcelHost.exe <add-in dll> <workbook file>
+// Usage: mono ExcelHost.exe <add-in dll> <workbook file> [ribbon|menu]; ribbon or menu clicks that start.
 using System;
 using System.Globalization;
 using System.IO;
@@ -26,6 +26,7 @@ namespace ExcelHost
 
     public string FullName { get; }
     public bool Saved { get; private set; }
+    public bool IsOpen { get { return app.ActiveWorkbook == this; } }
     public void Save() { File.WriteAllBytes(FullName, content); Saved = true; }
     public void Close() { app.ActiveWorkbook = null; }
   }
@@ -68,11 +69,27 @@ namespace ExcelHost
       return text.ToString();
     }
 
+    public static void Click(ADXAddinModule module, string start)
+    {
+      foreach (object c in module.GetContainer().Components)
+      {
+        if (start == "ribbon" && c is ADXRibbonButton button)
+          button.RaiseOnClick(false);
+        if (start == "menu" && c is ADXCommandBarButton item)
+          item.RaiseClick();
+      }
+    }
+
     static void Main(string[] args)
     {
       ExcelApplication excel = new ExcelApplication(args[1]);
+      Workbook workbook = (Workbook)excel.ActiveWorkbook;
       ADXAddinModule module = excel.LoadAddin(args[0]);
       Console.Write(module == null ? "No add-in loaded.\n" : Show(module));
+      if (module == null || args.Length < 3)
+        return;
+      Click(module, args[2]);
+      Console.WriteLine("\nWorkbook saved: " + workbook.Saved + "; still open: " + workbook.IsOpen);
     }
   }
 }

@@ -53,6 +53,8 @@ namespace AddinExpress.MSO
     public ImageList ImageList { get; set; }
     public ADXRibbonXControlSize Size { get; set; }
     public event ADXRibbonOnAction_EventHandler OnClick;
+    // What Excel's ribbon callback does when the button is clicked.
+    public void RaiseOnClick(bool pressed) { OnClick?.Invoke(this, this, pressed); }
   }
 
   public class ADXCommandBarControl : Component
@@ -87,5 +89,7 @@ namespace AddinExpress.MSO
   {
     public ADXCommandBarButton(IContainer c) : base(c) { }
     public event ADXClick_EventHandler Click;
+    // What Excel's command bar does when the menu item is clicked.
+    public void RaiseClick() { Click?.Invoke(this); }
   }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using ExcelHost;
 using Xunit;
 
@@ -36,6 +37,20 @@ namespace FILEminimizerExcelAddIn.Tests
       return ExcelApplication.Show(excel.LoadAddin(typeof(AddinModule).Assembly.Location));
     }
 
+    Workbook Click(string start, string path)
+    {
+      ExcelApplication excel = new ExcelApplication(path);
+      Workbook opened = (Workbook)excel.ActiveWorkbook;
+      ExcelApplication.Click(excel.LoadAddin(typeof(AddinModule).Assembly.Location), start);
+      return opened;
+    }
+
+    void InstallOptimizer()
+    {
+      string bin = Path.GetDirectoryName(typeof(AddinModule).Assembly.Location);
+      File.Copy(Path.Combine(bin, "optimizer", "FILEminimizer.exe"), program + "FILEminimizer.exe");
+    }
+
     [Fact]
     public void HostShowsRibbonAndMenuWithCaptionsFromResources()
     {
@@ -48,6 +63,48 @@ namespace FILEminimizerExcelAddIn.Tests
     {
       File.WriteAllText(program + "fmsuite.cfg", "");
       Assert.Contains("[fmsuite-app-icon.ico]", Show());
+    }
+
+    [Theory]
+    [InlineData("ribbon")]
+    [InlineData("menu")]
+    public void ClickSendsTheSavedWorkbooksPathToTheOptimizerAndClosesIt(string start)
+    {
+      InstallOptimizer();
+      Workbook sent = Click(start, workbook);
+      Assert.True(sent.Saved);
+      Assert.False(sent.IsOpen);
+      Assert.Equal(Encoding.Default.GetBytes(sent.FullName), File.ReadAllBytes(program + "received"));
+    }
+
+    [Fact]
+    public void EncodingTxtNamesTheCodePageOfThePathSent()
+    {
+      InstallOptimizer();
+      File.WriteAllText(program + "encoding.txt", "windows-1252\n");
+      string accented = program + "B\u00fccher.xlsx";
+      File.WriteAllText(accented, "cells");
+      Click("ribbon", accented);
+      Assert.Equal(Encoding.GetEncoding(1252).GetBytes(accented), File.ReadAllBytes(program + "received"));
+    }
+
+    [Fact]
+    public void WithoutTheOptimizerTheWorkbookIsStillSavedAndClosedAndNothingSent()
+    {
+      Workbook clicked = Click("menu", workbook);
+      Assert.True(clicked.Saved);
+      Assert.False(clicked.IsOpen);
+      Assert.False(File.Exists(program + "received"));
+    }
+
+    [Fact]
+    public void WithoutFmpathCfgTheClickIsNotHookedAndTheWorkbookStaysOpen()
+    {
+      InstallOptimizer();
+      File.Delete(Config);
+      Workbook clicked = Click("ribbon", workbook);
+      Assert.False(clicked.Saved);
+      Assert.True(clicked.IsOpen);
     }
 
     [Fact]
