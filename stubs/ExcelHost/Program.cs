@@ -1,12 +1,15 @@
 // Stand-in for Excel, the add-in's host: not Excel itself. It opens one workbook file, loads the add-in
 // module from its dll as Add-in Express would, and prints the ribbon and the menu that Excel would show.
 // Usage: mono ExcelHost.exe <add-in dll> <workbook file> [ribbon|menu]; ribbon or menu clicks that start.
+// It loads only add-ins registered for Excel. regasm's part: mono ExcelHost.exe /register|/unregister <dll>
 using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using AddinExpress.MSO;
+using Microsoft.Win32;
 using Office = Microsoft.Office.Core;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -42,13 +45,34 @@ namespace ExcelHost
     public ADXAddinModule LoadAddin(string dll)
     {
       foreach (Type t in Assembly.LoadFrom(dll).GetExportedTypes())
-        if (t.IsSubclassOf(typeof(ADXAddinModule)))
+        if (t.IsSubclassOf(typeof(ADXAddinModule)) && (AddinKey(t)?.GetValue("LoadBehavior") as int?) == 3)
         {
           ADXAddinModule module = (ADXAddinModule)Activator.CreateInstance(t);
           module.HostApplication = this;
           return module;
         }
       return null;
+    }
+
+    // The key that Excel reads for a COM add-in, per user or for all users; null when there is none.
+    static RegistryKey AddinKey(Type t)
+    {
+      string name = @"Software\Microsoft\Office\Excel\Addins\" + Marshal.GenerateProgIdForType(t);
+      return Registry.CurrentUser.OpenSubKey(name) ?? Registry.LocalMachine.OpenSubKey(name);
+    }
+
+    // What regasm does: calls each type's [ComRegisterFunction] or [ComUnregisterFunction] with that type.
+    public static void Regasm(string dll, bool register)
+    {
+      Type function = register ? typeof(ComRegisterFunctionAttribute) : typeof(ComUnregisterFunctionAttribute);
+      foreach (Type t in Assembly.LoadFrom(dll).GetExportedTypes())
+        foreach (MethodInfo method in t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+          if (method.IsDefined(function, false))
+          {
+            string removed = AddinKey(t)?.Name;
+            method.Invoke(null, new object[] { t });
+            Console.WriteLine(register ? "Written: " + AddinKey(t)?.Name : "Removed: " + removed);
+          }
     }
 
     public static string Show(ADXAddinModule module)
@@ -82,6 +106,11 @@ namespace ExcelHost
 
     static void Main(string[] args)
     {
+      if (args[0] == "/register" || args[0] == "/unregister")
+      {
+        Regasm(args[1], args[0] == "/register");
+        return;
+      }
       ExcelApplication excel = new ExcelApplication(args[1]);
       Workbook workbook = (Workbook)excel.ActiveWorkbook;
       ADXAddinModule module = excel.LoadAddin(args[0]);

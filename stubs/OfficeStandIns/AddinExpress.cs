@@ -1,11 +1,14 @@
 // Stand-in for Add-in Express (commercial, not served here): the add-in module and the ribbon and
 // command bar controls, with only the members that AddinModule.cs uses. The controls only hold what the
-// module sets; ExcelHost reads them to show what Excel would.
+// module sets; ExcelHost reads them to show what Excel would. Registration writes the key that Excel
+// reads for a COM add-in (Mono keeps the registry in files).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Microsoft.Win32;
 
 namespace AddinExpress.MSO
 {
@@ -29,8 +32,32 @@ namespace AddinExpress.MSO
     public ADXOfficeHostApp SupportedApps { get; set; }
     public virtual IContainer GetContainer() { return null; }
     public virtual void UninstallControls() { }
-    public static void ADXRegister(Type t) { }
-    public static void ADXUnregister(Type t) { }
+
+    public static void ADXRegister(Type t)
+    {
+      ADXAddinModule module = (ADXAddinModule)Activator.CreateInstance(t);
+      using (RegistryKey key = module.RegistryRoot().CreateSubKey(module.AddinKeyName()))
+      {
+        key.SetValue("LoadBehavior", 3, RegistryValueKind.DWord);
+        key.SetValue("FriendlyName", t.Assembly.GetName().Name);
+      }
+    }
+
+    public static void ADXUnregister(Type t)
+    {
+      ADXAddinModule module = (ADXAddinModule)Activator.CreateInstance(t);
+      module.RegistryRoot().DeleteSubKey(module.AddinKeyName(), false);
+      module.UninstallControls();
+    }
+
+    RegistryKey RegistryRoot() { return RegisterForAllUsers ? Registry.LocalMachine : Registry.CurrentUser; }
+
+    // ohaExcel: Software\Microsoft\Office\Excel\Addins\<ProgId>
+    string AddinKeyName()
+    {
+      return @"Software\Microsoft\Office\" + SupportedApps.ToString().Substring(3) + @"\Addins\"
+        + Marshal.GenerateProgIdForType(GetType());
+    }
   }
 
   public class ADXRibbonControl : Component

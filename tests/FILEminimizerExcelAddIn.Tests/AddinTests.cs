@@ -2,16 +2,21 @@ using System;
 using System.IO;
 using System.Text;
 using ExcelHost;
+using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace FILEminimizerExcelAddIn.Tests
 {
-  // Each test points fmpath.cfg at a program folder of its own and puts the machine's file back after.
+  // Each test registers the add-in and points fmpath.cfg at a program folder of its own; it puts the
+  // machine's fmpath.cfg and registration back after.
   public class AddinTests : IDisposable
   {
     const string Config = "/usr/share/FILEminimizer/fmpath.cfg";
+    const string AddinKey = @"Software\Microsoft\Office\Excel\Addins\FILEminimizerExcelAdd-In.AddinModule";
+    static readonly string Dll = typeof(AddinModule).Assembly.Location;
+    readonly bool registeredBefore = Registry.LocalMachine.OpenSubKey(AddinKey) != null;
     readonly string savedConfig = File.Exists(Config) ? File.ReadAllText(Config) : null;
     readonly string program = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
     readonly string workbook;
@@ -23,31 +28,33 @@ namespace FILEminimizerExcelAddIn.Tests
       File.WriteAllText(Config, program + "\n");
       workbook = program + "book.xlsx";
       File.WriteAllText(workbook, "cells");
+      ExcelApplication.Regasm(Dll, true);
     }
 
     public void Dispose()
     {
       if (savedConfig == null) File.Delete(Config); else File.WriteAllText(Config, savedConfig);
       Directory.Delete(program, true);
+      ExcelApplication.Regasm(Dll, registeredBefore);
     }
 
     string Show()
     {
       ExcelApplication excel = new ExcelApplication(workbook);
-      return ExcelApplication.Show(excel.LoadAddin(typeof(AddinModule).Assembly.Location));
+      return ExcelApplication.Show(excel.LoadAddin(Dll));
     }
 
     Workbook Click(string start, string path)
     {
       ExcelApplication excel = new ExcelApplication(path);
       Workbook opened = (Workbook)excel.ActiveWorkbook;
-      ExcelApplication.Click(excel.LoadAddin(typeof(AddinModule).Assembly.Location), start);
+      ExcelApplication.Click(excel.LoadAddin(Dll), start);
       return opened;
     }
 
     void InstallOptimizer()
     {
-      string bin = Path.GetDirectoryName(typeof(AddinModule).Assembly.Location);
+      string bin = Path.GetDirectoryName(Dll);
       File.Copy(Path.Combine(bin, "optimizer", "FILEminimizer.exe"), program + "FILEminimizer.exe");
     }
 
@@ -105,6 +112,16 @@ namespace FILEminimizerExcelAddIn.Tests
       Workbook clicked = Click("ribbon", workbook);
       Assert.False(clicked.Saved);
       Assert.True(clicked.IsOpen);
+    }
+
+    [Fact]
+    public void RegisteringForAllUsersLetsTheHostLoadTheAddinAndUnregisteringRemovesIt()
+    {
+      Assert.Equal(3, Registry.LocalMachine.OpenSubKey(AddinKey).GetValue("LoadBehavior"));
+      Assert.NotNull(new ExcelApplication(workbook).LoadAddin(Dll));
+      ExcelApplication.Regasm(Dll, false);
+      Assert.Null(Registry.LocalMachine.OpenSubKey(AddinKey));
+      Assert.Null(new ExcelApplication(workbook).LoadAddin(Dll));
     }
 
     [Fact]
