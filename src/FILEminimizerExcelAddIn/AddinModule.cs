@@ -149,11 +149,11 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
       // so the external program receives the path of the saved file.
       ExcelApp.ActiveWorkbook.Save();
       String k = ExcelApp.ActiveWorkbook.FullName;
-      // The workbook is closed before the path is handed over, presumably so the external program
-      // can open the file.
-      ExcelApp.ActiveWorkbook.Close();
+      // Once the external program is up, the workbook is closed before the path is handed over,
+      // presumably so the external program can open the file.
       if (StartFILEminimizer())
       {
+        ExcelApp.ActiveWorkbook.Close();
         SendFileList(k);
       }
     }
@@ -220,14 +220,14 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
       return false;
 
     // ShellExecute returns without waiting, so the loop below polls every 200 ms until the
-    // receiving window exists. If that window never appears, the loop never ends and the host
-    // stays blocked.
+    // receiving window exists. If that window hasn't appeared after 30 s, it gives up.
     ShellExecute(IntPtr.Zero, "open", exeName, "/SHELL", null, ShowCommands.SW_SHOWDEFAULT);
+    int polls = 0;
     do
       Thread.Sleep(200);
-    while (FindWindow(null, "TDGPPTCopyDataForm") == IntPtr.Zero);
+    while (FindWindow(null, "TDGPPTCopyDataForm") == IntPtr.Zero && ++polls < 150);
 
-    return true;
+    return polls < 150;
   }
 #endregion
  

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using ExcelHost;
 using Microsoft.Win32;
 using Xunit;
@@ -96,11 +97,19 @@ namespace FILEminimizerExcelAddIn.Tests
     }
 
     [Fact]
-    public void WithoutTheOptimizerTheWorkbookIsStillSavedAndClosedAndNothingSent()
+    public void WithoutTheOptimizerTheWorkbookIsSavedAndStaysOpenAndNothingSent()
     {
       Workbook clicked = Click("menu", workbook);
       Assert.True(clicked.Saved);
-      Assert.False(clicked.IsOpen);
+      Assert.True(clicked.IsOpen);
+      Assert.False(File.Exists(program + "received"));
+    }
+
+    [Fact]
+    public void AnOptimizerThatNeverOpensItsWindowDoesNotHangTheClick()
+    {
+      File.WriteAllText(program + "FILEminimizer.exe", "not a program");
+      Assert.True(Task.Run(() => Click("ribbon", workbook)).Wait(TimeSpan.FromSeconds(60)));
       Assert.False(File.Exists(program + "received"));
     }
 
