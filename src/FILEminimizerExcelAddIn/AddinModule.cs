@@ -133,10 +133,10 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
   }
   String AppDataPath;
   String ProgramPath;
-  private void OnCommandBarClick(object s)
+  private void OnCommandBarClick(object sender)
   {
       // Shares the ribbon handler; the command bar supplies no control, so null is passed.
-      OnClick(s, null, true);
+      OnClick(sender, null, true);
   }
 
   private void OnClick(object sender, AddinExpress.MSO.IRibbonControl control, bool pressed)
@@ -148,13 +148,13 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
       // Save must come before Close, and FullName must be read while the workbook is still open,
       // so the external program receives the path of the saved file.
       ExcelApp.ActiveWorkbook.Save();
-      String k = ExcelApp.ActiveWorkbook.FullName;
+      String fullName = ExcelApp.ActiveWorkbook.FullName;
       // Once the external program is up, the workbook is closed before the path is handed over,
       // presumably so the external program can open the file.
       if (StartFILEminimizer())
       {
         ExcelApp.ActiveWorkbook.Close();
-        SendFileList(k);
+        SendFileList(fullName);
       }
     }
     catch
@@ -191,25 +191,25 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
   public int SendFileList(String DataString)
   {
     byte[] arr = StrToByteArray(DataString);
-    int i = arr.Length;
-    System.IO.MemoryStream files0 = new System.IO.MemoryStream();
-    files0.Seek(0, System.IO.SeekOrigin.Begin);
+    int length = arr.Length;
+    System.IO.MemoryStream stream = new System.IO.MemoryStream();
+    stream.Seek(0, System.IO.SeekOrigin.Begin);
     // The stream is empty, so this Read returns 0 and leaves arr unchanged; the bytes sent are
     // exactly those from StrToByteArray.
-    files0.Read(arr, 0, i);
-    IntPtr files1 = Marshal.AllocCoTaskMem(i);
-    Marshal.Copy(arr, 0, files1, i);
+    stream.Read(arr, 0, length);
+    IntPtr buffer = Marshal.AllocCoTaskMem(length);
+    Marshal.Copy(arr, 0, buffer, length);
     COPYDATASTRUCT cpData = new COPYDATASTRUCT();
     // cbData counts bytes and there is no terminating zero; for example, a path encoded to 20
     // bytes gives cbData = 20.
-    cpData.cbData = i;
+    cpData.cbData = length;
     cpData.dwData = IntPtr.Zero;
-    cpData.lpData = files1;
+    cpData.lpData = buffer;
     // The return value of SendData is ignored, so a missing window (-1) still leads to return 0.
     SendData(cpData);
     // SendMessage blocks until the receiver has handled WM_COPYDATA, so the buffer can be freed
     // straight after the call.
-    Marshal.FreeCoTaskMem(files1);
+    Marshal.FreeCoTaskMem(buffer);
     return 0;
   }
 
