@@ -164,15 +164,13 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
 
   static int SendData(COPYDATASTRUCT cpd)
   {
-    IntPtr destPtr = new IntPtr(0);
     // Returns -1 when no window has this title.
-    destPtr = FindWindow(null, "TDGPPTCopyDataForm");
+    IntPtr destPtr = FindWindow(null, "TDGPPTCopyDataForm");
     if (destPtr.Equals(IntPtr.Zero))
       return -1;
 
     // 发送WM_COPYDATA消息 
-    int result = SendMessage(destPtr, AddinModule.WM_COPYDATA, 0, ref cpd);
-    return result;
+    return SendMessage(destPtr, AddinModule.WM_COPYDATA, 0, ref cpd);
   }
 
   private byte[] StrToByteArray(string str)
@@ -184,19 +182,13 @@ public class AddinModule : AddinExpress.MSO.ADXAddinModule
       Encoding encoding = Encoding.GetEncoding(encodeName.Trim());
       return encoding.GetBytes(str);
     }
-    Encoding def = Encoding.Default;
-    return def.GetBytes(str);
+    return Encoding.Default.GetBytes(str);
   }
 
   public int SendFileList(String DataString)
   {
     byte[] arr = StrToByteArray(DataString);
     int length = arr.Length;
-    System.IO.MemoryStream stream = new System.IO.MemoryStream();
-    stream.Seek(0, System.IO.SeekOrigin.Begin);
-    // The stream is empty, so this Read returns 0 and leaves arr unchanged; the bytes sent are
-    // exactly those from StrToByteArray.
-    stream.Read(arr, 0, length);
     IntPtr buffer = Marshal.AllocCoTaskMem(length);
     Marshal.Copy(arr, 0, buffer, length);
     COPYDATASTRUCT cpData = new COPYDATASTRUCT();
